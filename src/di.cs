@@ -92,8 +92,6 @@ namespace TelnoVo
                 // ends after the current batch and its sleep.
                 while (!apagar)
                 {
-                    int btnId;
-
                     // Wait until a joystick is available
                     if (joystick == null)
                     {
@@ -108,10 +106,11 @@ namespace TelnoVo
                     // entries.
                     var datas = joystick.GetBufferedData();
                     var state = joystick.GetCurrentState();
-                    btnId = -1;
 
                     foreach (var data in datas)
                     {
+                        int btnId = -1;
+
                         // UI updates must marshal to UI thread
                         SafeBeginInvoke(() =>
                         {

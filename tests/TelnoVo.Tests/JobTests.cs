@@ -82,6 +82,19 @@ namespace TelnoVo.Tests
         }
 
         [Fact]
+        public void AssignsEachButtonOfOnePollItsOwnId()
+        {
+            var form = Show(Gamepad, Found);
+            form.ActiveControl = form.cmbAction2;
+            File.AppendAllText(pad, "Buttons5 128\nButtons7 128\nX 500\n");
+            Assert.True(Until(() => form.lstButtons.Items.Contains("Offset: X, Value: 500")));
+            Until(() => false, 300);
+            Assert.Equal(new object[] { "cmbAction2|128|5", "cmbAction2|128|7" }, form.lstButtons.Items.Cast<string>().Where(i => i.Contains("|")));
+            Assert.Equal(7, form.cmbAction2.SelectedValue);
+            form.Close();
+        }
+
+        [Fact]
         public void StopsPollingWhenTheWindowCloses()
         {
             var form = Show(Gamepad, Found);
