@@ -100,7 +100,7 @@ namespace SharpDX.DirectInput
         {
             var lines = directInput.Lines();
             if (!lines.Any(w => DirectInput.IsDevice(w) && Guid.Parse(w[1]) == instanceGuid))
-                throw new InvalidOperationException("The controller " + instanceGuid + " is no longer attached.");
+                throw new InvalidOperationException("Controller " + instanceGuid + " unplugged.");
             var entries = lines.Where(w => !DirectInput.IsDevice(w)).ToList();
             foreach (var w in entries.Skip(entriesRead))
                 buffer.Enqueue(new JoystickUpdate { Offset = (JoystickOffset)Enum.Parse(typeof(JoystickOffset), w[0]), Value = int.Parse(w[1]) });
