@@ -8,10 +8,12 @@ using Xunit;
 namespace TelnoVo.Tests
 {
     // Each test shows a real frmMain over a device file that it writes for the DirectInput stand-in.
-    public class JobTests
+    public class JobTests : IDisposable
     {
         private const string Gamepad = "Gamepad 6f1d2b61-d5a0-11cf-bfc7-444553540000\n";
         private readonly string pad = Path.GetTempFileName();
+
+        public void Dispose() => File.Delete(pad);
 
         private frmMain Show(string devices, Func<frmMain, bool> until)
         {
