@@ -105,7 +105,6 @@ namespace TelnoVo
                     // passes are not missed. A button press and its release arrive as separate
                     // entries.
                     var datas = joystick.GetBufferedData();
-                    var state = joystick.GetCurrentState();
 
                     foreach (var data in datas)
                     {

@@ -65,10 +65,6 @@ namespace SharpDX.DirectInput
         public int BufferSize { get; set; }
     }
 
-    public class JoystickState
-    {
-    }
-
     public struct JoystickUpdate
     {
         public JoystickOffset Offset { get; set; }
@@ -113,11 +109,6 @@ namespace SharpDX.DirectInput
             var data = buffer.Take(Properties.BufferSize).ToArray();
             buffer.Clear();
             return data;
-        }
-
-        public JoystickState GetCurrentState()
-        {
-            return new JoystickState();
         }
     }
 }
